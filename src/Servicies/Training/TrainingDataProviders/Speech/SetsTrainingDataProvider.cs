@@ -1,0 +1,28 @@
+using System.Threading.Tasks;
+using PrettySpeech.Common.Servicies.Training.WordProviders;
+
+namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Speech
+{
+    /// <summary>
+    /// Thin adapter that passes words from the given provider through as untyped training data.
+    /// </summary>
+    public class SetsTrainingDataProvider : ITrainingDataProvider
+    {
+        private readonly IWordsProvider _wordsProvider;
+
+        public SetsTrainingDataProvider(IWordsProvider wordsProvider)
+        {
+            _wordsProvider = wordsProvider;
+        }
+
+        public async Task<object> GetNextDataAsync()
+        {
+            return await _wordsProvider.GetNextWordAsync().ConfigureAwait(false);
+        }
+
+        public async Task<bool> IsDataAvailableAsync()
+        {
+            return await _wordsProvider.IsDataAvailableAsync().ConfigureAwait(false);
+        }
+    }
+}
