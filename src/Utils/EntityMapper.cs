@@ -47,8 +47,8 @@ namespace PrettySpeech.Common.Utils
                 name: set.Name,
                 caption: set.Caption,
                 imagePath: set.ImagePath,
-                lastModifiedAt: set.LastModifiedAt,
-                typeId: (TrainingSetActualityType)set.ActualityTypeId, language: (Language) set.LanguageId);
+                modified: set.LastModifiedAt,
+                actualityType: (TrainingSetActualityType)set.ActualityTypeId, language: (Language) set.LanguageId);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace PrettySpeech.Common.Utils
         /// Only the first char is upper-cased and the rest is left as is; null gives an empty
         /// string.
         /// </summary>
-        public static string GetWithCapitalLetter(string s)
+        public static string GetWithCapitalLetter(this string s)
         {
             if (string.IsNullOrEmpty(s))
             {

@@ -114,7 +114,7 @@ namespace PrettySpeech.Common.Servicies.Storage
                     setsInStorage.Remove(sameSet);
                 }
 
-                _setsProvider.TryAddOrUpdateAsync(loadedSet);
+                _setsProvider.TryAddOrUpdateAsync(loadedSet, isUpdate: sameSet != null);
                 resultSetList.Add(loadedSet);
             }
 

@@ -1,0 +1,10 @@
+namespace PrettySpeech.Common.Enums
+{
+    public enum Language
+    {
+        Undefined,
+        English,
+        Italian,
+        Russian
+    }
+}

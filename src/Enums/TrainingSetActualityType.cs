@@ -1,0 +1,9 @@
+namespace PrettySpeech.Common.Enums
+{
+    public enum TrainingSetActualityType
+    {
+        New,
+        Modified,
+        Trainied
+    }
+}

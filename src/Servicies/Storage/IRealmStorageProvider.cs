@@ -1,0 +1,9 @@
+using Realms;
+
+namespace PrettySpeech.Common.Servicies.Storage
+{
+    public interface IRealmStorageProvider
+    {
+        Realm GetRealmDatabase();
+    }
+}
