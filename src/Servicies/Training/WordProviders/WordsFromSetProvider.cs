@@ -69,11 +69,11 @@ namespace PrettySpeech.Common.Servicies.Training.WordProviders
 
         public async Task<bool> IsDataAvailableAsync()
         {
-            // After the set ends, or once the session limit is passed, this returns true without
+            // After the set ends, or once the session limit is passed, this returns false without
             // asking the API.
             if (_isTrainingFinished || FeatureFlags.TrainingSetWordsLimitInSession > 0 && _index > FeatureFlags.TrainingSetWordsLimitInSession)
             {
-                return true;
+                return false;
             }
 
             var language = _config.TrainingLanguage;

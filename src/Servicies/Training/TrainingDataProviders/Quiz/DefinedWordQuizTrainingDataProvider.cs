@@ -29,7 +29,7 @@ namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Quiz
 
         public override async Task<List<WordInfo>> TakeWordsAsync(int count, Language language)
         {
-            // Taking the next word also adds it to History, so the result below ends with it.
+            // Taking the next word also adds it to History, as its last word.
             var trainedWord = await WordsProvider.GetNextWordAsync().ConfigureAwait(false);
 
             if (!IsValidWord(trainedWord))
@@ -39,9 +39,9 @@ namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Quiz
 
             var history = WordsProvider.History.Where(IsValidWord).ToList();
 
-            // The last count valid words, the trained word last; if fewer are valid, Skip takes a
-            // negative count and returns them all.
-            return history.Skip(history.Count - count).ToList();
+            // The last count valid words, the trained word first as CreateQuizData expects; if fewer
+            // are valid, Skip takes a negative count and returns them all.
+            return history.Skip(history.Count - count).Reverse().ToList();
         }
     }
 }
