@@ -28,17 +28,17 @@ namespace PrettySpeech.Common.Servicies.Storage
             // A cached filename skips the suffix scan over the manifest names.
             if (_paths != null && _paths.TryGetValue(filename, out string resourcePath))
             {
-                return assembly.GetManifestResourceStream(resourcePath);
+                return resourcePath == null ? null : assembly.GetManifestResourceStream(resourcePath);
             }
 
             // Matches by name suffix, so the first resource ending with the filename wins when
             // several do.
             var imageName = allResources.FirstOrDefault(name => name.EndsWith(filename));
 
-            // Caches the result even when no resource matched, so that result is returned again
-            // for the same filename.
+            // Caches the result even when no resource matched, so null is returned again for the
+            // same filename.
             _paths?.Add(filename, imageName);
-            var imageStream = assembly.GetManifestResourceStream(imageName);
+            var imageStream = imageName == null ? null : assembly.GetManifestResourceStream(imageName);
 
             return imageStream;
         }
