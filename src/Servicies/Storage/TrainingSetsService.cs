@@ -138,9 +138,9 @@ namespace PrettySpeech.Common.Servicies.Storage
 
             try
             {
-                // The status code is not checked, so an error response body can be cached as the
-                // image.
+                // An error status throws, so an error response body is not cached as the image.
                 var respose = await client.GetAsync(url).ConfigureAwait(false);
+                respose.EnsureSuccessStatusCode();
                 var bytes = await respose.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
                 return await cache.SaveFromUrlAsync(url, bytes).ConfigureAwait(false);
             }

@@ -28,12 +28,12 @@ namespace PrettySpeech.Common.Servicies.Training.DataProviderSequences.Probabili
             var rotationsCount = 0;
             yield return Providers[providerId];
 
-            // After the chosen provider, yields the single next provider Count times; e.g. with 2
-            // providers and pick 1, it yields 1,0,0.
+            // After the chosen provider, yields Count more, each one provider further; e.g. with 2
+            // providers and pick 1, it yields 1,0,1.
             while (rotationsCount != _providersWithPercentiles.Count)
             {
                 rotationsCount++;
-                yield return Providers[(providerId + 1) % _providersWithPercentiles.Count];
+                yield return Providers[(providerId + rotationsCount) % _providersWithPercentiles.Count];
             }
         }
 

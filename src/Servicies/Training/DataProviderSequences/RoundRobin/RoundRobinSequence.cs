@@ -28,15 +28,15 @@ namespace PrettySpeech.Common.Servicies.Training.DataProviderSequences.RoundRobi
             var rotationsCount = 0;
             yield return Providers[providerId];
 
-            // Yields Providers.Count more items after the first, all the same next provider; e.g.
-            // with 3 providers and pick 0, it yields 0,1,1,1.
+            // Yields Providers.Count more items after the first, each one provider further; e.g.
+            // with 3 providers and pick 0, it yields 0,1,2,0.
             while (rotationsCount != Providers.Count)
             {
                 ++rotationsCount;
-                // Resets the streak so the next enumeration starts counting from the following
-                // provider.
-                _providerCountInARow = (Id: (providerId + 1) % Providers.Count, CountInARow: 0);
-                yield return Providers[(providerId + 1) % Providers.Count];
+                // Resets the streak so the next enumeration starts counting from the provider
+                // reached.
+                _providerCountInARow = (Id: (providerId + rotationsCount) % Providers.Count, CountInARow: 0);
+                yield return Providers[(providerId + rotationsCount) % Providers.Count];
             }
         }
 
