@@ -42,7 +42,7 @@ namespace PrettySpeech.Common.Servicies.Storage
             }
 
             // Storage is synced to the loaded list: sets missing from it are removed.
-            return this.UpdateAllSetsInStorage(infos, language);
+            return await this.UpdateAllSetsInStorageAsync(infos, language).ConfigureAwait(false);
         }
 
         public TrainingSetActualityType GetActualityType(TrainingSetData data)
@@ -92,7 +92,7 @@ namespace PrettySpeech.Common.Servicies.Storage
             return true;
         }
 
-        private List<TrainingSetInfo> UpdateAllSetsInStorage(List<TrainingSetInfo> setInfos, Language language)
+        private async Task<List<TrainingSetInfo>> UpdateAllSetsInStorageAsync(List<TrainingSetInfo> setInfos, Language language)
         {
             List<TrainingSetInfo> resultSetList = new List<TrainingSetInfo>();
             var setsInStorage = _setsProvider.GetAll(language);
@@ -106,7 +106,7 @@ namespace PrettySpeech.Common.Servicies.Storage
                     if (loadedSet.ActualityType == TrainingSetActualityType.Modified)
                     {
                         // A modified set loses its stored words before the new info is stored.
-                        _setsProvider.TryClearAllWordsAsync(sameSet.TrainingId);
+                        await _setsProvider.TryClearAllWordsAsync(sameSet.TrainingId).ConfigureAwait(false);
                     }
 
                     // Matched sets are taken out so only sets absent from the loaded list remain
@@ -114,11 +114,14 @@ namespace PrettySpeech.Common.Servicies.Storage
                     setsInStorage.Remove(sameSet);
                 }
 
-                _setsProvider.TryAddOrUpdateAsync(loadedSet, isUpdate: sameSet != null);
+                await _setsProvider.TryAddOrUpdateAsync(loadedSet, isUpdate: sameSet != null).ConfigureAwait(false);
                 resultSetList.Add(loadedSet);
             }
 
-            setsInStorage.ForEach(info => _setsProvider.TryRemoveAsync(info.TrainingId));
+            foreach (var info in setsInStorage)
+            {
+                await _setsProvider.TryRemoveAsync(info.TrainingId).ConfigureAwait(false);
+            }
 
             return resultSetList;
         }
