@@ -66,8 +66,8 @@ namespace PrettySpeech.Common.Servicies.Storage.WordsUpdateService
 
             // Existing words go in with the update flag so their stored ids are kept; new words
             // get fresh ids. A failure partway returns only the count written before it.
-            int insertCount = WordsListProvider.BulkInsert(listToUpdate, true);
-            int updateCount = WordsListProvider.BulkInsert(listToInsert);
+            int updateCount = WordsListProvider.BulkInsert(listToUpdate, true);
+            int insertCount = WordsListProvider.BulkInsert(listToInsert);
 
             return insertCount + updateCount;
         }
@@ -96,7 +96,7 @@ namespace PrettySpeech.Common.Servicies.Storage.WordsUpdateService
         /// </summary>
         public WordsListInfo? GetEmbeddedSnapshot()
         {
-            var WordsToInsert = new WordsListInfo();
+            var snapshot = new WordsListInfo();
 
             using (var stream = GetEmbeddedFileStream())
             {
@@ -108,7 +108,7 @@ namespace PrettySpeech.Common.Servicies.Storage.WordsUpdateService
                     if (!DateTimeOffset.TryParse(reader.ReadLine(), out var lastUpdated))
                         return null;
 
-                    WordsToInsert.LastUpdateUtc = lastUpdated.ToUniversalTime();
+                    snapshot.LastUpdateUtc = lastUpdated.ToUniversalTime();
 
                     // Inverts the language map so the code text in column 2 resolves to a
                     // language; duplicate codes would make ToDictionary throw.
@@ -117,11 +117,11 @@ namespace PrettySpeech.Common.Servicies.Storage.WordsUpdateService
 
                     while (!reader.EndOfStream)
                         if (TryParseWord(reader.ReadLine(), codes, out var parsedWord))
-                            WordsToInsert.Words.Add(parsedWord);
+                            snapshot.Words.Add(parsedWord);
                 }
             }
 
-            return WordsToInsert;
+            return snapshot;
         }
 
         /// <summary>

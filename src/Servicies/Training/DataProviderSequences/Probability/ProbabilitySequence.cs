@@ -12,13 +12,13 @@ namespace PrettySpeech.Common.Servicies.Training.DataProviderSequences.Probabili
         /// <summary>
         /// Each entry holds the running total of percentages up to and including its rule.
         /// </summary>
-        private readonly List<(byte percentile, ProviderPobabilityRule tuple)> _providersWithPercentiles;
+        private readonly List<(byte percentile, ProviderPobabilityRule rule)> _providersWithPercentiles;
 
         public IReadOnlyList<ITrainingDataProvider> Providers { get; }
 
         public ProbabilitySequence(params ProviderPobabilityRule[] providersWithPercentages)
         {
-            Providers = providersWithPercentages.Select(tuple => tuple.DataProvider).ToList();
+            Providers = providersWithPercentages.Select(rule => rule.DataProvider).ToList();
             _providersWithPercentiles = TranslateToPercentiles(providersWithPercentages);
         }
 
@@ -37,15 +37,15 @@ namespace PrettySpeech.Common.Servicies.Training.DataProviderSequences.Probabili
             }
         }
 
-        protected List<(byte percentile, ProviderPobabilityRule tuple)> TranslateToPercentiles(ProviderPobabilityRule[] providersWithPercentages)
+        protected List<(byte percentile, ProviderPobabilityRule rule)> TranslateToPercentiles(ProviderPobabilityRule[] providersWithPercentages)
         {
             // A byte total wraps past 255, so the percentages should sum to at most 100.
             byte percentile = 0;
-            return providersWithPercentages.Select(tuple =>
+            return providersWithPercentages.Select(rule =>
             {
                 // For 30, 50, 20 the totals are 30, 80, 100.
-                percentile += tuple.Percentage;
-                return (percentile, tuple);
+                percentile += rule.Percentage;
+                return (percentile, rule);
             }).ToList();
         }
 

@@ -38,9 +38,9 @@ namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Quiz
             var totalCount = _wordsListProvider.Count(wordsListFilter);
 
             // Random start so that start + count fits; with 30 words and count 3 it lies in 0..27.
-            var takenWords = Rnd.Next(0, totalCount - count + 1);
+            var startIndex = Rnd.Next(0, totalCount - count + 1);
 
-            var words = _wordsListProvider.GetAll(wordsListFilter).Skip(takenWords).Take(count).ToList();
+            var words = _wordsListProvider.GetAll(wordsListFilter).Skip(startIndex).Take(count).ToList();
 
             var trainedWord = words.FirstOrDefault(IsValidWord);
 
