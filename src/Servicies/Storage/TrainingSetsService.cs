@@ -149,7 +149,7 @@ namespace PrettySpeech.Common.Servicies.Storage
             }
             catch (System.Exception)
             {
-                return "error.png";
+                return GlobalDefs.ErrorImage;
             }
         }
     }

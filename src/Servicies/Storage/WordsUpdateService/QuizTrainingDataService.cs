@@ -20,7 +20,7 @@ namespace PrettySpeech.Common.Servicies.Storage.WordsUpdateService
         protected readonly string EmdeddedFileName;
 
         public QuizTrainingDataService(IAppConfig config, IWordsListProvider wordsListProvider,
-            EmbeddedResourcesRegistry embeddedResourcesRegistry, string emdeddedFileName = "WordsListSnapshot.data")
+            EmbeddedResourcesRegistry embeddedResourcesRegistry, string emdeddedFileName = GlobalDefs.WordsListData.EmbeddedWordsListSnapshotFilename)
         {
             Config = config;
             WordsListProvider = wordsListProvider;
