@@ -64,9 +64,9 @@ namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Quiz
                 }
 
                 // The cached trained word goes into History so the next fallback leaves it out.
-                WordsProvider.SetAsTrained(cachedQuizWords?.trainedWord);
+                WordsProvider.SetAsTrained(cachedQuizWords.Value.trainedWord);
 
-                var quizList = cachedQuizWords?.quizWords;
+                var quizList = cachedQuizWords.Value.quizWords;
 
                 // The trained word goes first; callers expect it at index 0.
                 quizList.Insert(0, cachedQuizWords.Value.trainedWord);
@@ -77,8 +77,6 @@ namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Quiz
 
         private (WordInfo trainedWord, List<WordInfo> quizWords)? GetCachedQuizWordsOrNull(int count)
         {
-            WordsCache.All();
-
             // Drops invalid words and any word already in History, compared by Id.
             var words =
                 WordsCache.All().FindAll(x => IsValidWord(x)).FindAll(info =>

@@ -32,7 +32,7 @@ namespace PrettySpeech.Common.Servicies.Training.TrainingDataProviders.Quiz
                 return null;
 
             var words = await TakeWordsAsync(AnswersCount, Config.TrainingLanguage).ConfigureAwait(false);
-            return await Task.FromResult(CreateQuizData(words)).ConfigureAwait(false);
+            return CreateQuizData(words);
         }
 
         public WordQuizData CreateQuizData(List<WordInfo> words)
